@@ -1,0 +1,10 @@
+namespace ValsaVik.Snmp.Persistor.Core.MetaData
+{
+    public enum ConnectionType
+    {
+        Unknown,
+        Read,
+        Write,
+        Notify
+    }
+}
