@@ -10,7 +10,8 @@ namespace ValsaVik.MongoDb.Serialization.Extensions
     {
         internal static IEnumerable<Type> ToKnownTypes(this Type type)
         {
-            var attribs = type.GetAttributes<KnownTypeAttribute>();
+            // Only the type's own attributes: a KnownType method lives on the type that declares it.
+            var attribs = type.GetAttributes<KnownTypeAttribute>(false);
             var list = new List<Type>();
             foreach(var attrib in attribs)
             {

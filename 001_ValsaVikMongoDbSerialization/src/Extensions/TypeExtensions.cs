@@ -40,7 +40,8 @@ namespace ValsaVik.MongoDb.Serialization.Extensions
             var result = new List<Type>();
             for (var workType = type; workType != null; workType = workType.BaseType)
             {
-                if (null == workType.GetAttribute<DataContractAttribute>())
+                // The type itself always stays in the chain, so that registering it checks its [DataContract].
+                if (workType != type && null == workType.GetAttribute<DataContractAttribute>())
                 {
                     break;
                 }
