@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Runtime.Serialization;
 using MongoDB.Bson;
 using MongoDB.Bson.Serialization;
 using ValsaVik.MongoDb.Serialization;
+using ValsaVik.Snmp.EmbeddableNetSnmp;
 
 namespace Example
 {
@@ -31,6 +33,15 @@ namespace Example
             Console.WriteLine("001 BSON as JSON: " + BsonSerializer.Deserialize<BsonDocument>(bson).ToJson());
             var back = BsonSerializer.Deserialize<Animal>(bson);
             Console.WriteLine("001 deserialized: " + back.GetType().Name + " " + back.Name + " legs " + ((Dog)back).Legs);
+
+            // Part 002: render an snmpd config and extract the embedded MIB files.
+            var config = new ConfigFile { PersistenceBaseDirectory = Path.Combine(Path.GetTempPath(), "valsavik-example") };
+            config.RoCommunities.Add("public");
+            config.RwCommunities.Add("private");
+            Console.Write("002 config:\n" + config.RenderConfig());
+            var mibDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            EmbeddableSnmpAgent.ExtractMibs(mibDir);
+            Console.WriteLine("002 MIB files extracted: " + Directory.GetFiles(mibDir, "*", SearchOption.AllDirectories).Length);
         }
     }
 }

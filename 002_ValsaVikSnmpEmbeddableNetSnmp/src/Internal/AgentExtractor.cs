@@ -1,4 +1,4 @@
-using SharpCompress.Archive;
+using SharpCompress.Archives;
 
 using SharpCompress.Common;
 
@@ -30,11 +30,13 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp.Internal
             {
                 using (var archive = ArchiveFactory.Open(sourceStream))
                 {
+                    // SharpCompress writes only into a directory that exists.
+                    Directory.CreateDirectory(toMibPath);
                     foreach (var entry in archive.Entries.Where(entry => !entry.IsDirectory))
                     {
                         // Overwrite replaces files left by an earlier run. ExtractFullPath keeps
                         // the archive's folder layout below toMibPath.
-                        entry.WriteToDirectory(toMibPath, ExtractOptions.Overwrite | ExtractOptions.ExtractFullPath);
+                        entry.WriteToDirectory(toMibPath, new ExtractionOptions { Overwrite = true, ExtractFullPath = true });
                     }
                 }
             }
@@ -59,11 +61,12 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp.Internal
                 // ReSharper disable once AssignNullToNotNullAttribute
                 using (var archive = ArchiveFactory.Open(sourceStream))
                 {
+                    Directory.CreateDirectory(toBinPath);
                     foreach (var entry in archive.Entries.Where(entry => !entry.IsDirectory))
                     {
                         // Only file entries are written, into toBinPath with their archive folders
                         // kept.
-                        entry.WriteToDirectory(toBinPath, ExtractOptions.Overwrite | ExtractOptions.ExtractFullPath);
+                        entry.WriteToDirectory(toBinPath, new ExtractionOptions { Overwrite = true, ExtractFullPath = true });
                     }
                 }
             }
