@@ -31,7 +31,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Schema
         /// fqName splits at its last dot, so "A.B.C" gives Namespace "A.B" and Name "C". A name
         /// without a dot throws in Substring.
         /// </summary>
-        internal SchemaRepositoryDsTable(string fqName, ISchemaItem item)
+        public SchemaRepositoryDsTable(string fqName, ISchemaItem item)
         {
             var pos = fqName.LastIndexOf('.');
             Namespace = fqName.Substring(0, pos);

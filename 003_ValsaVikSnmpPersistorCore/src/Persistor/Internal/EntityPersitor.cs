@@ -11,9 +11,9 @@ namespace ValsaVik.Snmp.Persistor.Core.Persistor.Internal
     using Lextm.SharpSnmpLib;
     using Lextm.SharpSnmpLib.Messaging;
 
-    internal static class EntityPersitor
+    public static class EntityPersitor
     {
-        internal static void Save<T>(ClassMeta classMeta, ConnectionMeta connectionMeta, IEnumerable<T> objects)
+        public static void Save<T>(ClassMeta classMeta, ConnectionMeta connectionMeta, IEnumerable<T> objects)
         {
             foreach (var obj in objects)
             {
@@ -21,7 +21,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Persistor.Internal
             }
         }
 
-        internal static void Save<T>(ClassMeta classMeta, ConnectionMeta connectionMeta, T obj)
+        public static void Save<T>(ClassMeta classMeta, ConnectionMeta connectionMeta, T obj)
         {
             var properties = classMeta.Properties.Where(property => property.Access == Attributes.PropertyAccess.ReadWrite || property.Access == Attributes.PropertyAccess.WriteOnly);
 

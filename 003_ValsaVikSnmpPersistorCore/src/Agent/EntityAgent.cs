@@ -1,0 +1,32 @@
+namespace ValsaVik.Snmp.Persistor.Core.Agent
+{
+    using System.Reflection;
+
+    using ValsaVik.Snmp.Persistor.Core.Agent.Internal;
+    using ValsaVik.Snmp.Persistor.Core.MetaData;
+
+    using Lextm.SharpSnmpLib.Pipeline;
+
+    public static class EntityAgent
+    {
+        /// <summary>
+        /// Serves an [Entity] object from the agent's object store: its readable properties as
+        /// scalars and each table accessor as a table of the accessor's row type.
+        /// </summary>
+        public static void Serve(ObjectStore store, object entity)
+        {
+            var clzMeta = ClassMeta.FromType(entity.GetType());
+            foreach (var scalar in ScalarWrapper.CreateWrappers(clzMeta, entity))
+            {
+                store.Add(scalar);
+            }
+
+            foreach (var accessor in clzMeta.Accessors)
+            {
+                var prop = accessor.Accessor as PropertyInfo;
+                var rowType = null != prop ? prop.PropertyType : ((MethodInfo)accessor.Accessor).ReturnType;
+                store.Add(new TableWrapper(ClassMeta.FromType(rowType), accessor, entity));
+            }
+        }
+    }
+}
