@@ -37,8 +37,13 @@ namespace ValsaVik.MongoDb.Serialization.Tests
     }
 
     [DataContract, KnownType(typeof(Circle))]
-    public class Shape { [DataMember] public int X { get; set; } }
-    [DataContract] public class Circle : Shape { [DataMember] public int R { get; set; } }
+    public class Shape { [DataMember] public virtual int X { get; set; } }
+    [DataContract]
+    public class Circle : Shape
+    {
+        [DataMember] public int R { get; set; }
+        [DataMember] public override int X { get; set; }
+    }
 
     [DataContract, KnownType("Types")]
     public class Vehicle
@@ -109,6 +114,7 @@ namespace ValsaVik.MongoDb.Serialization.Tests
             Assert.Equal(new[] { typeof(Shape), typeof(Circle) }, new DataContractMapper<Shape>().Register());
             var shape = BsonSerializer.Deserialize<Shape>(((Shape)new Circle { X = 1, R = 2 }).ToBson());
             Assert.Equal(2, Assert.IsType<Circle>(shape).R);
+            Assert.Equal(1, shape.X);
 
             Assert.Equal(new[] { typeof(Vehicle), typeof(Bike) }, new DataContractMapper<Vehicle>().Register());
             var vehicle = BsonSerializer.Deserialize<Vehicle>(((Vehicle)new Bike { Wheels = 2, Bell = true }).ToBson());
