@@ -39,7 +39,7 @@ namespace Example
     public class Device
     {
         [Property(Oid = "1", Access = PropertyAccess.ReadOnly)] public string Name { get; set; }
-        public Port Uplink() { return new Port { Number = 3, Speed = 1000 }; }
+        public Port[] Uplinks() { return new[] { new Port { Number = 3, Speed = 1000 } }; }
     }
 
     [Entity(BaseOid = "1.3.6.1.4.1.4242.2.1")]
@@ -108,7 +108,7 @@ namespace Example
             Console.WriteLine("003 served column 1.3.6.1.4.1.4242.2.1.2.3 = " + store.GetObject(new ObjectIdentifier("1.3.6.1.4.1.4242.2.1.2.3")).Data);
 
             var columns = new ISchemaItem[] { new SchemaItem { NameSpace = "IfIndex" }, new SchemaItem { NameSpace = "IfDescr" } };
-            var entry = new SchemaItem { Type = DefinitionType.Entry, Children = new[] { new SchemaItem { Type = DefinitionType.Table, Children = columns } } };
+            var entry = new SchemaItem { Type = DefinitionType.Entry, Children = columns };
             var table = new SchemaRepositoryDsTable("Mibs.IfMib.IfEntry", entry);
             Console.WriteLine("003 table: namespace " + table.Namespace + ", name " + table.Name + ", columns " + table.Columns.Count);
         }

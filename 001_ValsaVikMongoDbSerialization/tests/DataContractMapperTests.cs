@@ -34,6 +34,7 @@ namespace ValsaVik.MongoDb.Serialization.Tests
         [DataMember] public uint Small { get; set; }
         [DataMember] public ulong Big { get; set; }
         [DataMember, TypeConverter(typeof(StringConverter))] public int AsText { get; set; }
+        [DataMember, TypeConverter(typeof(TimeSpanConverter))] public TimeSpan Span { get; set; }
     }
 
     [DataContract, KnownType(typeof(Circle))]
@@ -98,14 +99,16 @@ namespace ValsaVik.MongoDb.Serialization.Tests
         public void UnsignedAndTypeConverterRepresentations()
         {
             new DataContractMapper<Numbers>().Register();
-            var doc = ToDocument(new Numbers { Small = uint.MaxValue, Big = ulong.MaxValue, AsText = 7 });
+            var doc = ToDocument(new Numbers { Small = uint.MaxValue, Big = ulong.MaxValue, AsText = 7, Span = TimeSpan.FromMinutes(90) });
             Assert.Equal(BsonType.Int64, doc["Small"].BsonType);
             Assert.Equal(ulong.MaxValue.ToString(), doc["Big"].AsString);
             Assert.Equal("7", doc["AsText"].AsString);
+            Assert.Equal("01:30:00", doc["Span"].AsString);
 
             var back = BsonSerializer.Deserialize<Numbers>(doc.ToBson());
             Assert.Equal(ulong.MaxValue, back.Big);
             Assert.Equal(7, back.AsText);
+            Assert.Equal(TimeSpan.FromMinutes(90), back.Span);
         }
 
         [Fact]

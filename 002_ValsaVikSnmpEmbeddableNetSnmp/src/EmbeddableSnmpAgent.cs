@@ -27,6 +27,8 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
             // By default the binaries, mibs, config and persistent state all go under the temp
             // folder in "embeddednetsnmp".
             ServerPath = Path.Combine(Path.GetTempPath(), "embeddednetsnmp");
+            RoCommunity = "public";
+            RwCommunity = "private";
         }
 
         /// <summary>
@@ -37,6 +39,15 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
         /// Gets or sets the path to the server
         /// </summary>
         public string ServerPath { get; set; }
+        /// <summary>
+        /// Gets or sets the read-only community the agent accepts, "public" by default
+        /// </summary>
+        public string RoCommunity { get; set; }
+        /// <summary>
+        /// Gets or sets the read-write community the agent accepts, "private" by default; set your own
+        /// before Open when others can reach the agent
+        /// </summary>
+        public string RwCommunity { get; set; }
 
         /// <summary>
         /// Gets or sets whether the process stderr should be traced to the debugger
@@ -97,8 +108,8 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
             {
                 PersistenceBaseDirectory = this.ServerPath
             };
-            configFile.RoCommunities.Add("public");
-            configFile.RwCommunities.Add("private");
+            configFile.RoCommunities.Add(this.RoCommunity);
+            configFile.RwCommunities.Add(this.RwCommunity);
 
             // Must sit beside the extracted exe, because RenderArguments rebuilds this path from
             // the exe's folder, which is ServerPath.
@@ -166,6 +177,7 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
                 {
                     Trace.TraceWarning($"Got exception when killing mongod.exe msg = {e.Message}");
                 }
+                mongo.Dispose();
             }
         }
 
@@ -232,10 +244,10 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
             // netsnmp seems to be strict about colons. 
             var renderedArgs = string.IsNullOrEmpty(parentDir)
            ? $@"-Mmibs -csnmpd.config"
-           : $@"-M{mibpath} -c{config}";
+           : $@"""-M{mibpath}"" ""-c{config}""";
 
-            // Example: "-MC:/Temp/embeddednetsnmp/mibs -cC:/Temp/embeddednetsnmp/snmpd.config",
-            // with no space after -M or -c.
+            // Example: "-MC:/Temp/embeddednetsnmp/mibs" "-cC:/Temp/embeddednetsnmp/snmpd.config",
+            // with no space after -M or -c, each argument quoted so that a space in a path stays in it.
             return renderedArgs;
         }
     }

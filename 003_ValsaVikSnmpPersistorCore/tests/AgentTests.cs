@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Lextm.SharpSnmpLib;
 using Lextm.SharpSnmpLib.Pipeline;
 using ValsaVik.Snmp.Persistor.Core.Agent;
@@ -15,7 +16,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Tests
         [Property(Oid = "3", Access = PropertyAccess.WriteOnly)] public string Secret { get; set; }
         [Property(Oid = "4", Access = PropertyAccess.NoAccess)] public int Hidden { get; set; }
         [Property(Oid = "5", Access = PropertyAccess.ReadOnly)] public double Load { get; set; }
-        public Port Port { get; set; }
+        public List<Port> Ports { get; set; }
     }
 
     [Entity(BaseOid = "1.3.6.1.4.1.4242.2.1")]
@@ -36,16 +37,18 @@ namespace ValsaVik.Snmp.Persistor.Core.Tests
         [Fact]
         public void ServedEntityAnswersScalarsAndTableColumnsWithCurrentValues()
         {
-            var device = new Device { Name = "router", Uptime = 7, Port = new Port { Slot = 2, Number = 9, Speed = 100 } };
+            var device = new Device { Name = "router", Uptime = 7,
+                Ports = new List<Port> { new Port { Slot = 2, Number = 9, Speed = 100 }, new Port { Slot = 2, Number = 10, Speed = 10 } } };
             var store = new ObjectStore();
             EntityAgent.Serve(store, device);
 
             Assert.Equal("router", Get(store, "1.3.6.1.4.1.4242.1.1.0").Data.ToString());
             Assert.Equal("7", Get(store, "1.3.6.1.4.1.4242.1.2.0").Data.ToString());
             Assert.Equal(100, ((Integer32)Get(store, "1.3.6.1.4.1.4242.2.1.3.2.9").Data).ToInt32());
+            Assert.Equal(10, ((Integer32)Get(store, "1.3.6.1.4.1.4242.2.1.3.2.10").Data).ToInt32());
 
             device.Name = "switch";
-            device.Port.Speed = 1000;
+            device.Ports[0].Speed = 1000;
             Assert.Equal("switch", Get(store, "1.3.6.1.4.1.4242.1.1.0").Data.ToString());
             Assert.Equal(1000, ((Integer32)Get(store, "1.3.6.1.4.1.4242.2.1.3.2.9").Data).ToInt32());
         }

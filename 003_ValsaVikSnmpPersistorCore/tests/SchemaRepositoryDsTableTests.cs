@@ -25,11 +25,10 @@ namespace ValsaVik.Snmp.Persistor.Core.Tests
     public class SchemaRepositoryDsTableTests
     {
         [Fact]
-        public void EntryTakesTheColumnsOfItsFirstChild()
+        public void EntryTakesItsChildrenAsColumns()
         {
-            var columns = new[] { new Item(DefinitionType.Scalar), new Item(DefinitionType.Scalar) };
-            var table = new SchemaRepositoryDsTable("Mibs.Net.ifEntry",
-                new Item(DefinitionType.Entry, new Item(DefinitionType.Table, columns), new Item(DefinitionType.Scalar)));
+            var columns = new[] { new Item(DefinitionType.Scalar, new Item(DefinitionType.Scalar)), new Item(DefinitionType.Scalar) };
+            var table = new SchemaRepositoryDsTable("Mibs.Net.ifEntry", new Item(DefinitionType.Entry, columns));
 
             Assert.Equal("Mibs.Net", table.Namespace);
             Assert.Equal("ifEntry", table.Name);

@@ -80,7 +80,7 @@ namespace ValsaVik.MongoDb.Serialization.Extensions
             }
             if (converterType.Equals(typeof(TimeSpanConverter)))
             {
-                return BsonType.Timestamp;
+                return BsonType.String;
             }
 
             return 0;

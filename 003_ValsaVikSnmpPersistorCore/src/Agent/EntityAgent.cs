@@ -1,7 +1,5 @@
 namespace ValsaVik.Snmp.Persistor.Core.Agent
 {
-    using System.Reflection;
-
     using ValsaVik.Snmp.Persistor.Core.Agent.Internal;
     using ValsaVik.Snmp.Persistor.Core.MetaData;
 
@@ -11,7 +9,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Agent
     {
         /// <summary>
         /// Serves an [Entity] object from the agent's object store: its readable properties as
-        /// scalars and each table accessor as a table of the accessor's row type.
+        /// scalars and each table accessor's rows as a table.
         /// </summary>
         public static void Serve(ObjectStore store, object entity)
         {
@@ -23,9 +21,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Agent
 
             foreach (var accessor in clzMeta.Accessors)
             {
-                var prop = accessor.Accessor as PropertyInfo;
-                var rowType = null != prop ? prop.PropertyType : ((MethodInfo)accessor.Accessor).ReturnType;
-                store.Add(new TableWrapper(ClassMeta.FromType(rowType), accessor, entity));
+                store.Add(new TableWrapper(ClassMeta.FromType(accessor.RowType), accessor, entity));
             }
         }
     }

@@ -32,12 +32,12 @@ namespace ValsaVik.Snmp.Persistor.Core.MetaData
                                      IsIndex = attribute.IsIndex
                                  };
 
-            // A table accessor gives an object of an [Entity] type: the table's row.
+            // A table accessor gives a collection of an [Entity] type: the table's rows.
             var methods = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
                 .Where(method => !method.IsSpecialName && 0 == method.GetParameters().Length);
-            var accessors = publicProperties.Where(property => null != GetEntity(property.PropertyType)).Cast<MemberInfo>()
-                .Concat(methods.Where(method => null != GetEntity(method.ReturnType)))
-                .Select(member => new AccessorMeta { Accessor = member });
+            var accessors = publicProperties.Select(property => new AccessorMeta { Accessor = property, RowType = GetRowType(property.PropertyType) })
+                .Concat(methods.Select(method => new AccessorMeta { Accessor = method, RowType = GetRowType(method.ReturnType) }))
+                .Where(accessor => null != accessor.RowType);
 
             return new ClassMeta
                 {
@@ -45,6 +45,15 @@ namespace ValsaVik.Snmp.Persistor.Core.MetaData
                     Properties = properties.ToList(),
                     Accessors = accessors.ToList()
                 };
+        }
+
+        private static Type GetRowType(Type type)
+        {
+            var rowType = type.GetInterfaces().Concat(new[] { type })
+                .Where(face => face.IsGenericType && face.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+                .Select(face => face.GetGenericArguments()[0])
+                .FirstOrDefault();
+            return null != rowType && null != GetEntity(rowType) ? rowType : null;
         }
 
         private static EntityAttribute GetEntity(Type type)

@@ -37,11 +37,10 @@ namespace ValsaVik.Snmp.Persistor.Core.Schema
             Namespace = fqName.Substring(0, pos);
             Name = fqName.Substring(pos + 1);
             ISchemaItem definition;
-            // For an entry, the columns are the children of its first child. An entry with no
-            // children makes First() throw.
+            // For an entry, the columns are its children.
             if (item.Type == DefinitionType.Entry)
             {
-                foreach (var column in item.Children.First().Children)
+                foreach (var column in item.Children)
                 {
                     definition = column;
                     MyColumns.Add(definition);

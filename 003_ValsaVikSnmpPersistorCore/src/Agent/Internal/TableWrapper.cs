@@ -1,6 +1,8 @@
 namespace ValsaVik.Snmp.Persistor.Core.Agent.Internal
 {
+    using System.Collections;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Reflection;
 
     using ValsaVik.Snmp.Persistor.Core.MetaData;
@@ -60,7 +62,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Agent.Internal
             var data = GetData(accessor, instance);
             if (null != data)
             {
-                list.Add(data);
+                list.AddRange(((IEnumerable)data).Cast<object>());
             }
 
             return list;
