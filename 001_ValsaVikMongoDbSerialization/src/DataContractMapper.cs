@@ -69,8 +69,7 @@ namespace ValsaVik.MongoDb.Serialization
 
                         foreach (var reg in regOrdered)
                         {
-                            var newReg = reg;
-                            registeredList.Add(newReg);
+                            registeredList.Add(reg);
                         }
                     }
 
@@ -84,8 +83,7 @@ namespace ValsaVik.MongoDb.Serialization
 
                 foreach (var item in regThoseOrdered)
                 {
-                    var newItem = item;
-                    registeredList.Add(newItem);
+                    registeredList.Add(item);
                 }
             }
 
@@ -197,8 +195,7 @@ namespace ValsaVik.MongoDb.Serialization
 
             foreach (var type in knownTypes)
             {
-                var theType = type;
-                cm.AddKnownType(theType);
+                cm.AddKnownType(type);
             }
 
             knownTypes.AddRange(intersections);
