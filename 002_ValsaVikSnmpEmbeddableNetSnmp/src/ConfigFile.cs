@@ -87,10 +87,10 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
             // ReSharper disable once TooManyChainedReferences
             // ReSharper disable once LoopCanBeConvertedToQuery
             // ReSharper disable once TooManyChainedReferences
-            foreach (var roCommunity in this.RwCommunities)
+            foreach (var rwCommunity in this.RwCommunities)
             {
                 // Same rule as above, one rwcommunity line per entry.
-                sb.Append("rwcommunity ").AppendLine(roCommunity);
+                sb.Append("rwcommunity ").AppendLine(rwCommunity);
             }
             // keep load counters between 0-0 until there is a better way for us to determine
             // system load values - we could get some lies back otherwise.

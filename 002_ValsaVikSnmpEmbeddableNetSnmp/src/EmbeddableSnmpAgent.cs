@@ -159,25 +159,25 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
             var existing = Process.GetProcessesByName("snmpd");
 
             // ReSharper disable once LoopCanBeConvertedToQuery
-            foreach (var mongo in existing)
+            foreach (var snmpd in existing)
             {
                 try
                 {
-                    if (!mongo.HasExited)
+                    if (!snmpd.HasExited)
                     {
-                        ShowWindow(mongo.MainWindowHandle, 5);
-                        if (!mongo.CloseMainWindow())
+                        ShowWindow(snmpd.MainWindowHandle, 5);
+                        if (!snmpd.CloseMainWindow())
                         {
-                            mongo.Kill();
+                            snmpd.Kill();
                         }
-                        mongo.WaitForExit(millisTimeout); // 3 second or so
+                        snmpd.WaitForExit(millisTimeout); // 3 second or so
                     }
                 }
                 catch (Exception e)
                 {
                     Trace.TraceWarning($"Got exception when killing mongod.exe msg = {e.Message}");
                 }
-                mongo.Dispose();
+                snmpd.Dispose();
             }
         }
 
@@ -192,8 +192,7 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp
 
             AgentExtractor.ExtractMibs(mibPath);
 
-            var serverPath = AgentExtractor.ExtractServer(this.ServerPath);
-            return serverPath;
+            return AgentExtractor.ExtractServer(this.ServerPath);
         }
 
 

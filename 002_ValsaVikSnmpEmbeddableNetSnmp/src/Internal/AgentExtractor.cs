@@ -72,8 +72,7 @@ namespace ValsaVik.Snmp.EmbeddableNetSnmp.Internal
             }
 
             // Assumes snmpd.exe sits at the archive root. The file's existence is not checked.
-            var serverPath = Path.Combine(toBinPath, "snmpd.exe");
-            return serverPath;
+            return Path.Combine(toBinPath, "snmpd.exe");
         }
     }
 }
