@@ -36,14 +36,12 @@ namespace ValsaVik.Snmp.Persistor.Core.Schema
             var pos = fqName.LastIndexOf('.');
             Namespace = fqName.Substring(0, pos);
             Name = fqName.Substring(pos + 1);
-            ISchemaItem definition;
             // For an entry, the columns are its children.
             if (item.Type == DefinitionType.Entry)
             {
                 foreach (var column in item.Children)
                 {
-                    definition = column;
-                    MyColumns.Add(definition);
+                    MyColumns.Add(column);
                 }
             }
             // For a scalar, only direct children of table type become columns.
@@ -51,10 +49,9 @@ namespace ValsaVik.Snmp.Persistor.Core.Schema
             {
                 foreach (var child in item.Children)
                 {
-                    definition = child;
-                    if (definition.Type == DefinitionType.Table)
+                    if (child.Type == DefinitionType.Table)
                     {
-                        MyColumns.Add(definition);
+                        MyColumns.Add(child);
                     }
                 }
             }

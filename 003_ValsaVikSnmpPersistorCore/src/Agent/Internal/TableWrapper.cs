@@ -35,9 +35,9 @@ namespace ValsaVik.Snmp.Persistor.Core.Agent.Internal
                 }
 
                 var retVal = new List<ScalarObject>();
-                foreach (var tableRowDataType in list)
+                foreach (var row in list)
                 {
-                    retVal.AddRange(ScalarWrapper.CreateWrappers(this.clzMeta, tableRowDataType));
+                    retVal.AddRange(ScalarWrapper.CreateWrappers(this.clzMeta, row));
                 }
 
                 return retVal;
