@@ -30,7 +30,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Agent.Internal
         {
             get
             {
-                return DataConverter.ConvertToSnmpType(this.property, this.property.Property.GetValue(this.instance, null));
+                return EntityPersitor.CreateData(this.property, this.instance);
             }
         }
 

@@ -39,7 +39,7 @@ namespace ValsaVik.Snmp.Persistor.Core.Persistor.Internal
             }
         }
 
-        private static ISnmpData CreateData(PropertyMeta property, object instance)
+        internal static ISnmpData CreateData(PropertyMeta property, object instance)
         {
             var value = property.Property.GetValue(instance, null);
 
